@@ -1,0 +1,470 @@
+using System.Runtime.InteropServices; // for marshaling
+using System;
+using STCServLib;
+
+namespace Intel.STC.Api
+{
+    public class STCSingleApp : STCBaseApp, STCApp
+    {
+        private STCState qState;
+
+        private STCGadget comGadget;
+        private STCInvite comInvite;
+
+        private Guid myGuid;
+
+        private STCAppMutex syncMutex = null;
+        private STCUser remoteUser = null;
+        private STCInvitation activeInvitation = null;
+
+        private bool amServer = false;
+        private bool disposed = false;
+
+        new private void outputDebug(string str)
+        {
+            STCLogging.DebugLog("[STCApi]: " + str);
+        }
+
+        public event InviteReceivedDelegate InviteReceived;
+        public event InviteeRespondedDelegate InviteeResponded;
+        public event CommunicationDelegate CommunicationStarted;
+        public event DuplicateSessionDelegate DuplicateSession;
+        public event STCStateChangeDelegate STCStateChange;
+
+
+
+        #region COM callbacks
+        /// <summary>
+        /// Runs on a COM callback thread; disposed and activeInvitation are read under lock(this)
+        /// so these callbacks and Dispose see a consistent state.
+        /// </summary>
+        private void inviteReceivedCallback(uint inviteHandle, string remoteSessionGuid,
+            string remoteAppGuid, string localAppGuid, string protocolGuid, uint protocolRev, string instanceID)
+        {
+            lock (this)
+            {
+                if (disposed) return;
+            }
+
+            STCSession newSession = new STCSession(new Guid(remoteSessionGuid));
+            STCInvitation newInvite = new STCInvitation(inviteHandle, newSession);
+
+            // A session already held by another instance of this app is dropped before it can
+            // claim activeInvitation, so the duplicate never blocks a real invite.
+            if (checkMutex(newSession) == false) return;
+
+            bool autoReject = false;
+			InviteReceivedDelegate handlePrompt = null;
+
+            // Only the first invite claims activeInvitation; any later one while it is set is
+            // rejected without reaching the handler. The handler is copied inside the lock so an
+            // unsubscribe can't race the null check.
+            lock (this)
+            {
+                if (activeInvitation == null)
+                {
+                    activeInvitation = newInvite;
+                    handlePrompt = InviteReceived;
+                }
+                else
+                {
+                    autoReject = true;
+                }
+            }
+
+            // While this side has its own invite out, every incoming invite is rejected, even the
+            // one just stored as activeInvitation.
+            if (amServer == true)
+            {
+                outputDebug(" auto-rejecting because we have an invite out");
+                if (particleResponse(inviteHandle, InviteResponse_t.RESPONSE_REJECT) == false) return;
+            }
+            else if (autoReject == true)
+            {
+                outputDebug(" auto-rejecting because we have another invitation");
+                if (particleResponse(inviteHandle, InviteResponse_t.RESPONSE_REJECT) == false) return;
+            }
+            else
+            {
+                if (handlePrompt == null)
+                {
+                    // With no InviteReceived subscriber the invite is accepted at once, so
+                    // RespondToInvite finds activeInvitation already set.
+                    outputDebug(" auto-accepting because particle does not have invite handler");
+                    remoteUser = (STCUser)newSession.User;
+                    RespondToInvite(true);
+                    return;
+                }
+
+                outputDebug(" prompting particle for response");
+
+                remoteUser = (STCUser)newSession.User;
+
+                handlePrompt(newSession);
+            }
+        }
+
+        /// <summary>
+        /// Completion of an invite this side accepted or rejected. Any status besides accepted or
+        /// timed out is reported as rejected.
+        /// </summary>
+        private void inviteCompleteCallback(uint inviteId, InviteStatus_t status, string sessionGuid, STCStream stream)
+        {
+            outputDebug(" invite compelte " + inviteId + " " + status.ToString());
+
+            lock (this)
+            {
+                if (disposed) return;
+            }
+
+            InviteResponse response = InviteResponse.REJECTED;
+
+            switch (status)
+            {
+                case InviteStatus_t.INVITE_ACCEPTED:
+                    response = InviteResponse.ACCEPTED;
+                    break;
+
+                case InviteStatus_t.INVITE_TIMEDOUT:
+                    response = InviteResponse.TIMEDOUT;
+                    break;
+            }
+
+            // remoteUser is kept only for an accepted invite, so RemoteUser returns null after a
+            // reject or timeout.
+            if (status != InviteStatus_t.INVITE_ACCEPTED)
+            {
+                remoteUser = null;
+            }
+
+            CommunicationDelegate commDelegate = CommunicationStarted;
+
+            // CommunicationStarted fires on every completion; a null stream tells the handler the
+            // invite was not accepted.
+            if (commDelegate != null)
+            {
+                if (response == InviteResponse.ACCEPTED)
+                {
+                    commDelegate(activeInvitation.Session, new Intel.STC.Net.NetStream(stream), amServer);
+                }
+                else
+                {
+                    commDelegate(activeInvitation.Session, null, amServer);
+                }
+            }
+
+            // Under RULE_SINGLE the gadget is released after the first completed invite, so no
+            // more invites are taken.
+            if (Rules == InviteRules_t.RULE_SINGLE)
+            {
+                releaseGadgetResources();
+            }
+        }
+
+        /// <summary>
+        /// Reply to an invite sent from this side. INVITE_REJECTED and unlisted statuses keep the
+        /// default REJECTED.
+        /// </summary>
+        private void inviteeRespondedCallback(uint inviteId, InviteStatus_t status, string sessionGuid, STCStream stream)
+        {
+            outputDebug(" invitee responded " + inviteId + " " + status.ToString());
+
+            lock (this)
+            {
+                if (disposed) return;
+            }
+
+            InviteResponse response = InviteResponse.REJECTED;
+
+            switch (status)
+            {
+                case InviteStatus_t.INVITE_ACCEPTED:
+                    response = InviteResponse.ACCEPTED;
+                    break;
+
+                case InviteStatus_t.INVITE_TIMEDOUT:
+                    response = InviteResponse.TIMEDOUT;
+                    break;
+
+                case InviteStatus_t.INVITE_NO_GADGETINSTALLED:
+                    response = InviteResponse.NOTINSTALLED;
+                    break;
+
+                case InviteStatus_t.INVITE_REJECTED:
+                    break;
+            }
+
+            if (status != InviteStatus_t.INVITE_ACCEPTED)
+            {
+                remoteUser = null;
+            }
+
+            InviteeRespondedDelegate acceptDelegate = InviteeResponded;
+
+            if (acceptDelegate != null)
+            {
+                acceptDelegate(activeInvitation.Session, response);
+            }
+
+            CommunicationDelegate commDelegate = CommunicationStarted;
+
+            // A stream is given only when accepted; InviteeResponded has already reported the
+            // other outcomes.
+            if ((response == InviteResponse.ACCEPTED) && (commDelegate != null))
+            {
+                commDelegate(activeInvitation.Session, new Intel.STC.Net.NetStream(stream), amServer);
+            }
+
+            // Invite resources go first so a still-active invitation is cancelled while the invite
+            // object is live.
+            releaseInviteResources();
+            releaseGadgetResources();
+        }
+        #endregion COM callbacks
+
+        #region STCApi methods
+        public STCSession Start()
+        {
+            return Start(true, null);
+        }
+
+        /// <summary>
+        /// Acts on activeInvitation, so it is only valid after an invite has been received and
+        /// stored.
+        /// </summary>
+        public void RespondToInvite(bool response)
+        {
+            lock (this)
+            {
+                if (disposed) return;
+            }
+
+            if (response == true)
+            {
+                outputDebug(" accepting invitation");
+
+                if (particleResponse(activeInvitation.InviteId, InviteResponse_t.RESPONSE_ACCEPT) == false) return;
+            }
+            else
+            {
+                outputDebug(" rejecting invitation");
+
+                remoteUser = null;
+
+                if (particleResponse(activeInvitation.InviteId, InviteResponse_t.RESPONSE_REJECT) == false) return;
+
+                // activeInvitation is cleared only after a successful reject; acceptance keeps it
+                // for the completion callback.
+                lock (this)
+                {
+                    activeInvitation = null;
+                }
+            }
+        }
+
+        public void Stop()
+        {
+            releaseInviteResources();
+            releaseGadgetResources();
+        }
+
+        public void Dispose()
+        {
+            // Setting disposed under the lock makes Dispose run once and stops every callback that
+            // checks the flag.
+            lock (this)
+            {
+                if (disposed) return;
+                disposed = true;
+            }
+
+            releaseInviteResources();
+            releaseGadgetResources();
+
+            // The mutex is released only here, not in Stop or the finalizer, so a stopped instance
+            // still blocks duplicate sessions.
+            if (syncMutex != null)
+            {
+                syncMutex.releaseMutex();
+                syncMutex = null;
+            }
+        }
+
+        // Called by Garbage Collector
+        ~STCSingleApp()
+        {
+            releaseInviteResources();
+            releaseGadgetResources();
+        }
+        #endregion STCApi methods
+
+
+        public uint InviteTimeout
+        {
+            get { return inviteTimeout; }
+            set { inviteTimeout = value; }
+        }
+
+        private uint inviteTimeout = 240000;
+
+
+        public InviteRules_t Rules { get; set; }
+
+        public STCSingleApp(Guid guid)
+        {
+            myGuid = guid;
+
+            qState = STCState.UNKNOWN;
+            // The constructor replaces the 240000 field default with INVITE_TIMEOUT.
+            inviteTimeout = INVITE_TIMEOUT;
+            Rules = InviteRules_t.RULE_SINGLE;
+
+            outputDebug("started " + guid.ToString());
+        }
+
+        //================
+        // user functions
+        //================
+
+        public STCUser RemoteUser(STCSession session)
+        {
+            return remoteUser;
+        }
+
+        //=================
+        // gadget objects
+        //=================
+
+        private void releaseGadgetResources()
+        {
+            lock (this)
+            {
+                outputDebug(" releasing COM objects");
+
+                if (comGadget != null)
+                {
+                    // Unregister runs before ReleaseComObject because the COM object can't be
+                    // called once it is released; failures are swallowed so the reference is still
+                    // dropped.
+                    try { comGadget.Unregister(myGuid.ToString(), null); } catch { };
+                    try { Marshal.ReleaseComObject(comGadget); } catch { };
+                    comGadget = null;
+                }
+            }
+        }
+
+        private void releaseInviteResources()
+        {
+            lock (this)
+            {
+                outputDebug(" releasing COM objects");
+
+                if (comInvite != null)
+                {
+                    try
+                    {
+                        // An invitation still outstanding is cancelled before the invite object
+                        // goes away, and activeInvitation is cleared in the same lock so no later
+                        // callback acts on it.
+                        if (activeInvitation != null)
+                        {
+                            comInvite.CancelInvite(activeInvitation.InviteId);
+                            activeInvitation = null;
+                        }
+                    }
+                    catch { };
+                    try { Marshal.ReleaseComObject(comInvite); }
+                    catch { };
+                    comInvite = null;
+                }
+            }
+        }
+
+        //========================================
+        // existing particle oddity: return bool
+        //========================================
+
+        private bool particleInvite(string guid, uint timeout)
+        {
+            try
+            {
+                comInvite.InviteUser(guid, myGuid.ToString(), null, 0, timeout);
+            }
+            catch { Dispose(); return false; }
+
+            return true;
+        }
+
+        private bool particleResponse(uint inviteId, InviteResponse_t response)
+        {
+            try
+            {
+                comGadget.RespondToInvite(inviteId, response);
+            }
+            catch { Dispose(); return false; }
+
+            return true;
+        }
+
+        //==================
+        // driver services
+        //==================
+
+        // updateDeviceState
+        protected void updateDeviceState()
+        {
+        }
+
+        public STCState CurrentSTCState
+        {
+            get { return qState; }
+        }
+
+        /// <summary>
+        /// Returns false if another holder already owns the mutex for this app and session pair,
+        /// and raises DuplicateSession then.
+        /// </summary>
+        protected bool checkMutex(STCSession session)
+        {
+            if (StopDuplicateGadgets == true)
+            {
+                // The name joins the app guid and session guid, so only one instance per app and
+                // remote session gets through.
+                string mtxStr = myGuid.ToString() + session.Guid.ToString();
+
+                // The mutex is made once; later sessions reuse the first one, whichever session
+                // name it was built with.
+                if (syncMutex == null)
+                {
+                    syncMutex = new STCAppMutex(mtxStr);
+                }
+
+                if (syncMutex.GotMutex == false)
+                {
+                    DuplicateSessionDelegate dupDelegate = DuplicateSession;
+
+                    if (dupDelegate != null)
+                    {
+                        dupDelegate(session);
+                    }
+
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        protected void deviceChangeHandler(int change)
+        {
+            updateDeviceState();
+
+            STCStateChangeDelegate devDelegate = STCStateChange;
+
+            if (devDelegate != null)
+            {
+                devDelegate(qState);
+            }
+        }
+
+    }
+}

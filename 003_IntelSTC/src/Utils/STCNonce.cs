@@ -1,0 +1,9 @@
+using System;
+
+namespace Intel.STC.Utils
+{
+    public sealed class STCNonce
+    {
+        public static readonly string Value = "CLR/" + Guid.NewGuid().ToString();
+    }
+}
