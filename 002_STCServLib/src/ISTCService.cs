@@ -46,5 +46,12 @@ namespace STCServLib
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		void QuerySubsystemState([In][MarshalAs(UnmanagedType.BStr)] string subsystemID,[MarshalAs(UnmanagedType.BStr)] out string stateXML, 
 			[Optional][In][MarshalAs(UnmanagedType.Struct)] object @params);
+		/// <summary>
+		/// Appended after the existing members so no vtable slot moves; DispIds 1 and 2 were free.
+		/// </summary>
+		[DispId(1)]
+		ServiceState_t state { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		[DispId(2)]
+		string LocalSessionGUID { [MethodImpl(MethodImplOptions.InternalCall)][return: MarshalAs(UnmanagedType.BStr)] get; }
 	}
 }

@@ -9,7 +9,7 @@ namespace STCServLib
 
     #region EventProvider
     // Defines a helper provider class for the 'ISTCInviteAssistEvents' event interface.
-    internal sealed class _ISTCInviteAssistEvents_EventProvider
+    internal sealed partial class _ISTCInviteAssistEvents_EventProvider
                 : _ISTCInviteAssistEvents_Event, IDisposable
     {
         // Maintain a reference to the connection point container
@@ -387,7 +387,7 @@ namespace STCServLib
     /// This provider connects to the stream quality interface. Its rules match the invite provider:
     /// lazy lookup on the first add, one helper per add, release when the last helper is removed.
     /// </summary>
-    internal sealed class _ISTCStreamQoSEvents_EventProvider
+    internal sealed partial class _ISTCStreamQoSEvents_EventProvider
                 : _ISTCStreamQoSEvents_Event, IDisposable
     {
         // Maintain a reference to the connection point container
@@ -552,7 +552,7 @@ namespace STCServLib
     /// This provider connects to the service monitor interface. All three events share one list,
     /// one lock and one connection point.
     /// </summary>
-    internal sealed class _IServiceMonitorEvents_EventProvider
+    internal sealed partial class _IServiceMonitorEvents_EventProvider
                 : _IServiceMonitorEvents_Event, IDisposable
     {
         // Maintain a reference to the connection point container
@@ -786,7 +786,7 @@ namespace STCServLib
     /// This provider connects to the registrar interface and uses the same lazy lookup, per-add
     /// helper and last-remove release as the others.
     /// </summary>
-    internal sealed class _ISTCRegistrarEvents_EventProvider
+    internal sealed partial class _ISTCRegistrarEvents_EventProvider
                 : _ISTCRegistrarEvents_Event, IDisposable
     {
         // Maintain a reference to the connection point container

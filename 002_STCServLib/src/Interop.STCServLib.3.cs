@@ -9,7 +9,7 @@ namespace STCServLib
     /// list must end that way or the event sink is not found at runtime.
     /// </summary>
     [ComImport, Guid("9F7C8608-2D5D-4430-AFB7-6E6033E97BF3"), ComSourceInterfaces("STCServLib._ISTCInviteAssistEvents\0\0"), TypeLibType((short) 2), ClassInterface((short) 0)]
-    public class STCInviteAssistantClass : ISTCInviteAssistant, STCInviteAssistant, _ISTCInviteAssistEvents_Event
+    public partial class STCInviteAssistantClass : ISTCInviteAssistant, STCInviteAssistant, _ISTCInviteAssistEvents_Event
     {
         [DispId(1), MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void RespondToInvite([In] uint inviteHandle, [In] InviteResponse_t response);
@@ -38,7 +38,7 @@ namespace STCServLib
     }
 
     [ComImport, Guid("94434C82-087A-4AC7-A713-3C4577EB63B9"), ComSourceInterfaces("STCServLib._ISTCInviteEvents\0\0"), TypeLibType((short) 2), ClassInterface((short) 0)]
-    public class STCInviteClass : ISTCInvite, STCInvite, _ISTCInviteEvents_Event, IObjectSafety
+    public partial class STCInviteClass : ISTCInvite, STCInvite, _ISTCInviteEvents_Event, IObjectSafety
     {
         /// <summary>
         /// timeoutMS is in milliseconds. The returned uint handle identifies this invite in later
@@ -74,7 +74,7 @@ namespace STCServLib
     /// late-bound callers.
     /// </summary>
     [ComImport, Guid("1F8E0547-3976-4AAF-B459-6D663C643C9A"), ComSourceInterfaces("STCServLib._ISTCServiceEvents\0\0"), TypeLibType((short) 2), ClassInterface((short) 0)]
-    public class STCServiceClass : ISTCService, STCService, _ISTCServiceEvents_Event, IObjectSafety
+    public partial class STCServiceClass : ISTCService, STCService, _ISTCServiceEvents_Event, IObjectSafety
     {
         [MethodImpl(MethodImplOptions.InternalCall), DispId(3)]
         public virtual extern void SetLocalUserState([In] LocalUserState_t state, [MarshalAs(UnmanagedType.BStr), In] string filterGuid, [In] FilterGuidType_t guidType);
@@ -106,7 +106,7 @@ namespace STCServLib
     /// object, so the DispId and signature order must match the type library.
     /// </summary>
     [ComSourceInterfaces("STCServLib._ISTCDiscoveryEvents\0\0"), Guid("A700D9B8-A732-4999-ADAA-8ED408AB8792"), ClassInterface((short) 0), TypeLibType((short) 2), ComImport]
-    public class STCSessionsClass : ISTCSessions, STCSessions, _ISTCDiscoveryEvents_Event, IObjectSafety
+    public partial class STCSessionsClass : ISTCSessions, STCSessions, _ISTCDiscoveryEvents_Event, IObjectSafety
     {
         [MethodImpl(MethodImplOptions.InternalCall), DispId(1)]
         public virtual extern void RefreshSessions();

@@ -11,7 +11,7 @@ namespace STCServLib
     /// wrong method.
     /// </summary>
     [ComImport, Guid("4B0C5740-E8A4-404C-AF15-B65BEA551EA9"), ClassInterface(ClassInterfaceType.None), ComSourceInterfaces("STCServLib._ISTCStreamEvents\0\0"), TypeLibType(TypeLibTypeFlags.FCanCreate)]
-    public class STCStreamClass : ISTCStream, STCStream, _ISTCStreamEvents_Event, IObjectSafety
+    public partial class STCStreamClass : ISTCStream, STCStream, _ISTCStreamEvents_Event, IObjectSafety
     {
         /// <summary>
         /// The return is a VARIANT marshalled to object, so callers must check its runtime type

@@ -10,7 +10,7 @@ namespace STCServLib
     /// _ISTCStreamQoSEvents.
     /// </summary>
     [ComImport, ClassInterface(ClassInterfaceType.None), ComSourceInterfaces("STCServLib._ISTCStreamQoSEvents\0\0"), Guid("2375BB71-6A2D-4BE7-BED7-4B7F39D599FC"), TypeLibType(TypeLibTypeFlags.FCanCreate)]
-    public class STCStreamQoSClass : ISTCStreamQoS, STCStreamQoS, _ISTCStreamQoSEvents_Event, IObjectSafety
+    public partial class STCStreamQoSClass : ISTCStreamQoS, STCStreamQoS, _ISTCStreamQoSEvents_Event, IObjectSafety
     {
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         public virtual extern void GetInterfaceSafetyOptions([In] ref Guid riid, out uint pdwSupportedOptions, out uint pdwEnabledOptions);

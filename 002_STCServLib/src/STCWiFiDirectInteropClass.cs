@@ -10,7 +10,7 @@ namespace STCServLib
     /// _ISTCWiFiDirectInteropEvents.
     /// </summary>
     [ComImport, ComSourceInterfaces("STCServLib._ISTCWiFiDirectInteropEvents\0\0"), ClassInterface(ClassInterfaceType.None), Guid("FAEC23FB-7217-48F9-8C52-ABE42680228A"), TypeLibType(TypeLibTypeFlags.FCanCreate)]
-    public class STCWiFiDirectInteropClass : ISTCWiFiDirectInterop, STCWiFiDirectInterop, _ISTCWiFiDirectInteropEvents_Event, IObjectSafety
+    public partial class STCWiFiDirectInteropClass : ISTCWiFiDirectInterop, STCWiFiDirectInterop, _ISTCWiFiDirectInteropEvents_Event, IObjectSafety
     {
         /// <summary>
         /// The handle returned here is the only value AbandonConnectionRetention accepts, so keep

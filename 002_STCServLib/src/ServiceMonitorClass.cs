@@ -10,7 +10,7 @@ namespace STCServLib
     /// raises _IServiceMonitorEvents.
     /// </summary>
     [ComImport, Guid("398DBCE6-453D-4815-BE51-A9A1C92D1489"), ClassInterface(ClassInterfaceType.None), TypeLibType(TypeLibTypeFlags.FCanCreate), ComSourceInterfaces("STCServLib._IServiceMonitorEvents\0\0")]
-    public class ServiceMonitorClass : IServiceMonitor, ServiceMonitor, _IServiceMonitorEvents_Event, IObjectSafety
+    public partial class ServiceMonitorClass : IServiceMonitor, ServiceMonitor, _IServiceMonitorEvents_Event, IObjectSafety
     {
         /// <summary>
         /// Searches below the given base entity, and the base name is escaped with @ because it is
