@@ -390,13 +390,13 @@ namespace Intel.STC.Api
       // Any status other than the three below is reported as REJECTED.
       switch (status)
       {
-        case STCServLib.InviteStatus_t.STC_ACCEPTED:
+        case STCServLib.InviteStatus_t.InviteAccepted:
           iGStatus = InviteResponse.ACCEPTED;
           break;
-        case STCServLib.InviteStatus_t.STC_INVITE_TIMEOUT:
+        case STCServLib.InviteStatus_t.InviteTimedOut:
           iGStatus = InviteResponse.TIMEDOUT;
           break;
-        case STCServLib.InviteStatus_t.STC_NOT_INSTALLED:
+        case STCServLib.InviteStatus_t.RemoteGadgetNotInstalled:
           iGStatus = InviteResponse.NOTINSTALLED;
           break;
       }

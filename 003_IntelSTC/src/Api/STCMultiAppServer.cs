@@ -194,7 +194,7 @@ namespace Intel.STC.Api
       {
         STCSingleApp singleApp = new STCSingleApp(guid);
         app = singleApp;
-        singleApp.Rules = STCServLib.InviteRules_t.AUTH_TO_INVITER | STCServLib.InviteRules_t.AUTH_TO_CONNECT;
+        singleApp.Rules = STCServLib.InviteRules_t.AcceptMany;
       }
       else
       {

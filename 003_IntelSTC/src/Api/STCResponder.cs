@@ -73,7 +73,7 @@ namespace Intel.STC.Api
         /// <summary>
         /// The core COM object in the local node.
         /// </summary>
-        private STCGadget comGadget = null;
+        private STCServLib.STCGadget comGadget = null;
 
         /// <summary>
         /// A unique identifier of this runtime which is allowed to respond
@@ -158,7 +158,7 @@ namespace Intel.STC.Api
 
             myGuid = guid;
             // The field initializer sets IRR_ONCE first, and this assignment then overrides it.
-            _rules = bMultiple ? InviteRules_t.IRR_MULTIPLE : InviteRules_t.IRR_ONCE;
+            _rules = bMultiple ? InviteRules_t.AcceptMany : InviteRules_t.AcceptOne;
             outputDebug("started " + guid.ToString());
         }
 
@@ -166,7 +166,7 @@ namespace Intel.STC.Api
         /// The invite policy for this STC session.
         /// Default is InviteRule_t.IRR_ONCE.
         /// </summary>
-        private readonly InviteRules_t _rules = InviteRules_t.IRR_ONCE;
+        private readonly InviteRules_t _rules = InviteRules_t.AcceptOne;
 
         /// <summary>
         /// Constuctor that identifies application the caller represents.
@@ -186,7 +186,7 @@ namespace Intel.STC.Api
         public STCResponder(STCApplicationId appGuid, bool bMultiple)
         {
  
-            _rules = bMultiple ? InviteRules_t.IRR_MULTIPLE : InviteRules_t.IRR_ONCE;
+            _rules = bMultiple ? InviteRules_t.AcceptMany : InviteRules_t.AcceptOne;
 
             if (null != appGuid)
             {
@@ -210,6 +210,20 @@ namespace Intel.STC.Api
             // The finalizer also releases, even if Dispose ran first. That is harmless because
             // comGadget is nulled after the first release.
             releaseGadgetResources();
+        }
+
+        /// <summary>
+        /// Registers with the local service for invitations to this application.
+        /// </summary>
+        public void Start()
+        {
+            lock (this)
+            {
+                comGadget = new STCServLib.STCGadgetClass();
+                comGadget.HandleInvitationRequest += inviteReceivedCallback;
+                comGadget.InviteComplete += inviteCompleteCallback;
+                comGadget.Register(myGuid.ToString(), _rules);
+            }
         }
 
         /// <summary>
@@ -344,10 +358,10 @@ namespace Intel.STC.Api
             // REJECTED.
             switch (status)
             {
-                case InviteStatus_t.IS_ACCEPTED:
+                case InviteStatus_t.InviteAccepted:
                     response = InviteResponse.ACCEPTED;
                     break;
-                case InviteStatus_t.IS_TIMEOUT:
+                case InviteStatus_t.InviteTimedOut:
                     response = InviteResponse.TIMEDOUT;
                     break;
             }
@@ -382,7 +396,7 @@ namespace Intel.STC.Api
 
             // for particle that uses a single main window receiver,
             // it's much simpler for us just to always shutdown right now.
-            if (_rules == InviteRules_t.IRR_ONCE)
+            if (_rules == InviteRules_t.AcceptOne)
             {
                 // With IRR_ONCE the COM object is released after the first completed invitation,
                 // whatever its status. Invitations that arrive later cannot be answered, because
@@ -409,7 +423,7 @@ namespace Intel.STC.Api
             else
                 outputDebug(" rejecting invitation");
 
-            sendResponse(inviteHandle, response ? InviteResponse_t.IR_ACCEPT : InviteResponse_t.IR_REJECT);
+            sendResponse(inviteHandle, response ? InviteResponse_t.AcceptInvitation : InviteResponse_t.RejectInvitation);
         }
 
         /// <summary>

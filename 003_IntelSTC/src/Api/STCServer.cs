@@ -189,11 +189,11 @@ namespace Intel.STC.Api
                 ServiceState_t rawServiceState = qserv.state;
                 switch (rawServiceState)
                 {
-                    case ServiceState_t.INITIALIZING:
+                    case ServiceState_t.Unavailable:
                         return STCState.DOWN; // this is pretty much the same as down
-                    case ServiceState_t.MALFUNCTIONING:
+                    case ServiceState_t.UnableToIdentifyUser:
                         return STCState.DOWN; // this is pretty much the same as down
-                    case ServiceState_t.OPERATIONAL:
+                    case ServiceState_t.Available:
                         return STCState.UP;
                     default:
                         return STCState.UNKNOWN;
@@ -227,12 +227,12 @@ namespace Intel.STC.Api
 
         internal Guid UserForSession(Guid sessionGuid)
         {
-            return ConvertSession(sessionGuid, IdentifierType_t.USER);
+            return ConvertSession(sessionGuid, IdentifierType_t.UserIDType);
         }
 
         internal Guid DeviceForSession(Guid sessionGuid)
         {
-            return ConvertSession(sessionGuid, IdentifierType_t.DEVICE);
+            return ConvertSession(sessionGuid, IdentifierType_t.DeviceIDType);
         }
 
         internal string UserXml(Guid userGuid)
@@ -249,7 +249,7 @@ namespace Intel.STC.Api
             string retBuffer = null;
             try
             {
-                qs.GetSessionRecord(userGuid.ToString(), filterMask, ref retBuffer, null);
+                qs.GetSessionRecord(userGuid.ToString(), filterMask, out retBuffer, null);
                 return retBuffer;
             }
             catch { }

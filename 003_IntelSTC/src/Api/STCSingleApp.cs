@@ -8,7 +8,7 @@ namespace Intel.STC.Api
     {
         private STCState qState;
 
-        private STCGadget comGadget;
+        private STCServLib.STCGadget comGadget;
         private STCInvite comInvite;
 
         private Guid myGuid;
@@ -77,12 +77,12 @@ namespace Intel.STC.Api
             if (amServer == true)
             {
                 outputDebug(" auto-rejecting because we have an invite out");
-                if (particleResponse(inviteHandle, InviteResponse_t.RESPONSE_REJECT) == false) return;
+                if (particleResponse(inviteHandle, InviteResponse_t.RejectInvitation) == false) return;
             }
             else if (autoReject == true)
             {
                 outputDebug(" auto-rejecting because we have another invitation");
-                if (particleResponse(inviteHandle, InviteResponse_t.RESPONSE_REJECT) == false) return;
+                if (particleResponse(inviteHandle, InviteResponse_t.RejectInvitation) == false) return;
             }
             else
             {
@@ -121,18 +121,18 @@ namespace Intel.STC.Api
 
             switch (status)
             {
-                case InviteStatus_t.INVITE_ACCEPTED:
+                case InviteStatus_t.InviteAccepted:
                     response = InviteResponse.ACCEPTED;
                     break;
 
-                case InviteStatus_t.INVITE_TIMEDOUT:
+                case InviteStatus_t.InviteTimedOut:
                     response = InviteResponse.TIMEDOUT;
                     break;
             }
 
             // remoteUser is kept only for an accepted invite, so RemoteUser returns null after a
             // reject or timeout.
-            if (status != InviteStatus_t.INVITE_ACCEPTED)
+            if (status != InviteStatus_t.InviteAccepted)
             {
                 remoteUser = null;
             }
@@ -155,7 +155,7 @@ namespace Intel.STC.Api
 
             // Under RULE_SINGLE the gadget is released after the first completed invite, so no
             // more invites are taken.
-            if (Rules == InviteRules_t.RULE_SINGLE)
+            if (Rules == InviteRules_t.AcceptOne)
             {
                 releaseGadgetResources();
             }
@@ -178,23 +178,23 @@ namespace Intel.STC.Api
 
             switch (status)
             {
-                case InviteStatus_t.INVITE_ACCEPTED:
+                case InviteStatus_t.InviteAccepted:
                     response = InviteResponse.ACCEPTED;
                     break;
 
-                case InviteStatus_t.INVITE_TIMEDOUT:
+                case InviteStatus_t.InviteTimedOut:
                     response = InviteResponse.TIMEDOUT;
                     break;
 
-                case InviteStatus_t.INVITE_NO_GADGETINSTALLED:
+                case InviteStatus_t.RemoteGadgetNotInstalled:
                     response = InviteResponse.NOTINSTALLED;
                     break;
 
-                case InviteStatus_t.INVITE_REJECTED:
+                case InviteStatus_t.InviteRejected:
                     break;
             }
 
-            if (status != InviteStatus_t.INVITE_ACCEPTED)
+            if (status != InviteStatus_t.InviteAccepted)
             {
                 remoteUser = null;
             }
@@ -229,6 +229,48 @@ namespace Intel.STC.Api
         }
 
         /// <summary>
+        /// A null session is taken from the command line, and none is invited unless
+        /// allowedToInvite. The app always registers for incoming invites. Returns the invited
+        /// session, or null.
+        /// </summary>
+        public STCSession Start(bool allowedToInvite, STCSession session)
+        {
+            if (session == null)
+            {
+                CommandLineParams cl = new CommandLineParams();
+                session = cl.Session;
+            }
+
+            if (!allowedToInvite)
+            {
+                session = null;
+            }
+
+            lock (this)
+            {
+                comGadget = new STCServLib.STCGadgetClass();
+                comGadget.HandleInvitationRequest += inviteReceivedCallback;
+                comGadget.InviteComplete += inviteCompleteCallback;
+                comGadget.Register(myGuid.ToString(), Rules);
+            }
+
+            if (session != null && checkMutex(session))
+            {
+                lock (this)
+                {
+                    comInvite = new STCInviteClass();
+                    comInvite.InviteComplete += inviteeRespondedCallback;
+                    amServer = true;
+                    // particleInvite does not hand back the service's handle.
+                    activeInvitation = new STCInvitation(0, session);
+                }
+                if (particleInvite(session.Guid.ToString(), inviteTimeout) == false) return null;
+            }
+
+            return session;
+        }
+
+        /// <summary>
         /// Acts on activeInvitation, so it is only valid after an invite has been received and
         /// stored.
         /// </summary>
@@ -243,7 +285,7 @@ namespace Intel.STC.Api
             {
                 outputDebug(" accepting invitation");
 
-                if (particleResponse(activeInvitation.InviteId, InviteResponse_t.RESPONSE_ACCEPT) == false) return;
+                if (particleResponse(activeInvitation.InviteId, InviteResponse_t.AcceptInvitation) == false) return;
             }
             else
             {
@@ -251,7 +293,7 @@ namespace Intel.STC.Api
 
                 remoteUser = null;
 
-                if (particleResponse(activeInvitation.InviteId, InviteResponse_t.RESPONSE_REJECT) == false) return;
+                if (particleResponse(activeInvitation.InviteId, InviteResponse_t.RejectInvitation) == false) return;
 
                 // activeInvitation is cleared only after a successful reject; acceptance keeps it
                 // for the completion callback.
@@ -317,7 +359,7 @@ namespace Intel.STC.Api
             qState = STCState.UNKNOWN;
             // The constructor replaces the 240000 field default with INVITE_TIMEOUT.
             inviteTimeout = INVITE_TIMEOUT;
-            Rules = InviteRules_t.RULE_SINGLE;
+            Rules = InviteRules_t.AcceptOne;
 
             outputDebug("started " + guid.ToString());
         }
