@@ -23,7 +23,11 @@ namespace Intel.STC.Api
     /// </summary>
     static void GetModuleName()
     {
-      string mn = Assembly.GetEntryAssembly().Location;
+      // A host without an entry assembly leaves moduleName null, which DebugLog allows for.
+      Assembly entry = Assembly.GetEntryAssembly();
+      if (entry == null)
+        return;
+      string mn = entry.Location;
       int lastBackslash = mn.LastIndexOf("\\") + 1;
       moduleName = mn.Substring(lastBackslash, mn.Length - lastBackslash);
     }
