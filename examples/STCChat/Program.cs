@@ -12,7 +12,7 @@ namespace STCChat
     /// </summary>
     public static class Program
     {
-        private static readonly Guid GadgetGuid = new Guid("{5C7A1E0B-3F62-4D8E-9A41-2B6D8F0C7E53}");
+        public static readonly Guid GadgetGuid = new Guid("{5C7A1E0B-3F62-4D8E-9A41-2B6D8F0C7E53}");
 
         public static void Main()
         {
