@@ -25,11 +25,15 @@ namespace STCChat
             STCSession local = STCUser.GetLocalSession();
             Console.WriteLine("local session: " + local.User.Name + " " + local.Guid);
 
-            STCNeighborhood.Instance.DiscoveryEvent += (hood, session, type) =>
+            // A neighborhood of its own, so every session arrives after the handler is in place.
+            STCNeighborhood neighborhood = new STCNeighborhood();
+            neighborhood.DiscoveryEvent += (hood, session, type) =>
             {
                 if (type == STCNeighborhoodUpdateType.ARRIVAL)
                     Console.WriteLine("arrived: " + session.User.Name + " " + session.Guid);
             };
+            neighborhood.Start();
+            neighborhood.FindUsers();
 
             Communicator communicator = new Communicator(GadgetGuid);
             communicator.CommStarted += session => Console.WriteLine("connected: " + session.User.Name);
@@ -45,6 +49,7 @@ namespace STCChat
             }
             communicator.Disconnect();
             communicator.UnregisterGadget();
+            neighborhood.Dispose();
         }
     }
 }
