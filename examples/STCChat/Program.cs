@@ -47,6 +47,7 @@ namespace STCChat
             {
                 communicator.Send(Encoding.UTF8.GetBytes(line), 0, session => true);
             }
+            // The service's objects are let go before the process ends.
             communicator.Disconnect();
             communicator.UnregisterGadget();
             neighborhood.Dispose();

@@ -38,7 +38,7 @@ namespace STCServ
         /// <summary>
         /// The folder this machine's stand-ins share: STCSERV_FOLDER, else STCServ in the temp folder.
         /// </summary>
-        public static string Folder { get; private set; }
+        private static string Folder { get; set; }
 
         /// <summary>
         /// The session this process published.
