@@ -1,5 +1,7 @@
 // STCServ stand-in (not the service): discovery over the records published in the shared folder.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
 using STCServLib;
@@ -10,6 +12,8 @@ namespace STCServ
     {
         private const int HeartbeatMS = 2000;
         private readonly Timer heartbeat;
+        // The last record reported of each session, by its GUID.
+        private readonly Dictionary<string, XElement> reported = new Dictionary<string, XElement>();
 
         public event _ISTCDiscoveryEvents_SessionUpdateEventHandler SessionUpdate;
 
@@ -22,14 +26,45 @@ namespace STCServ
             heartbeat = new Timer(state => RefreshSessions(), null, HeartbeatMS, HeartbeatMS);
         }
 
+        /// <summary>
+        /// A reported session that is no longer published (its process ended or its record is gone)
+        /// is reported once more with its last record, no longer "Available", and then forgotten.
+        /// </summary>
         public void RefreshSessions()
         {
-            foreach (XElement record in StandIn.Records())
+            lock (reported)
             {
-                string session = (string)record.Attribute("GUID");
-                string xml = record.ToString();
-                StandIn.Raise(() => SessionUpdate?.Invoke(session, xml));
+                List<XElement> records = StandIn.Records().ToList();
+                foreach (string gone in reported.Keys.Except(records.Select(record => (string)record.Attribute("GUID"))).ToList())
+                {
+                    reported[gone].SetAttributeValue("Status", "Offline");
+                    Report(gone, reported[gone]);
+                    reported.Remove(gone);
+                }
+                foreach (XElement record in records)
+                {
+                    string session = (string)record.Attribute("GUID");
+                    reported[session] = record;
+                    Report(session, record);
+                }
             }
+        }
+
+        private void Report(string session, XElement record)
+        {
+            string xml = ForThisProcess(record);
+            StandIn.Raise(() => SessionUpdate?.Invoke(session, xml));
+        }
+
+        /// <summary>
+        /// The service marks the receiver's own session with IsSelf.
+        /// </summary>
+        private static string ForThisProcess(XElement record)
+        {
+            Guid session;
+            if (Guid.TryParse((string)record.Attribute("GUID"), out session) && session == StandIn.LocalSession)
+                record.SetAttributeValue("IsSelf", "TRUE");
+            return record.ToString();
         }
 
         /// <summary>
@@ -42,7 +77,7 @@ namespace STCServ
         public void GetSessionRecord(string sessionGUID, uint filterMask, out string sessionRecordXML, object extendedPropertyList)
         {
             XElement record = StandIn.Record(sessionGUID);
-            sessionRecordXML = record == null ? null : record.ToString();
+            sessionRecordXML = record == null ? null : ForThisProcess(record);
         }
 
         public UserAccess_t GetUserAccess(string remoteSessionGUID)

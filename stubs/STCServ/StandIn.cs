@@ -180,9 +180,13 @@ namespace STCServ
             XAttribute pid = record.Attribute("Pid");
             if (pid != null)
             {
+                // Disposed at once: Mono answers later lookups of a pid whose Process is still
+                // open from that Process, even after the process has ended.
                 try
                 {
-                    Process.GetProcessById((int)pid);
+                    using (Process process = Process.GetProcessById((int)pid))
+                        if (process.HasExited)
+                            return null;
                 }
                 catch (ArgumentException)
                 {

@@ -27,10 +27,11 @@ namespace IntelSTC.Tests
             STCNeighborhood hood = new STCNeighborhood();
             TaskCompletionSource<STCSession> arrival = new TaskCompletionSource<STCSession>();
             TaskCompletionSource<STCSession> update = new TaskCompletionSource<STCSession>();
+            TaskCompletionSource<STCSession> departure = new TaskCompletionSource<STCSession>();
             hood.DiscoveryEvent += (neighborhood, session, type) =>
             {
                 if (session.Guid == peer)
-                    (type == STCNeighborhoodUpdateType.ARRIVAL ? arrival : update).TrySetResult(session);
+                    (type == STCNeighborhoodUpdateType.ARRIVAL ? arrival : session.Expired ? departure : update).TrySetResult(session);
             };
 
             hood.Start();
@@ -40,8 +41,10 @@ namespace IntelSTC.Tests
             Host.Await(update);
             Assert.NotNull(hood.FindUser(peer));
 
-            hood.Dispose();
             File.Delete(record);
+            hood.FindUsers();
+            Host.Await(departure);
+            hood.Dispose();
         }
 
         [Fact]
