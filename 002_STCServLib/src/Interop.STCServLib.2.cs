@@ -337,6 +337,7 @@ namespace STCServLib
         // Dispose.
         public void Dispose()
         {
+            Finalize();
             GC.SuppressFinalize(this);
         }
     }
@@ -479,6 +480,7 @@ namespace STCServLib
         // Dispose.
         public void Dispose()
         {
+            Finalize();
             GC.SuppressFinalize(this);
         }
     }
@@ -740,6 +742,7 @@ namespace STCServLib
         // Dispose.
         public void Dispose()
         {
+            Finalize();
             GC.SuppressFinalize(this);
         }
     }
@@ -874,6 +877,7 @@ namespace STCServLib
         // Dispose.
         public void Dispose()
         {
+            Finalize();
             GC.SuppressFinalize(this);
         }
     }

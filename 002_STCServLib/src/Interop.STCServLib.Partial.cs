@@ -255,6 +255,15 @@ namespace STCServLib
             add { add_IsSingletonPresent(value); }
             remove { remove_IsSingletonPresent(value); }
         }
+
+        /// <summary>
+        /// Called by Dispose in place of the finalizer.
+        /// </summary>
+        void Finalize()
+        {
+            lock (this)
+                EventProviderRelease.Release(ref m_ConnectionPoint, ref m_aEventSinkHelpers, helper => ((_ISTCInviteAssistEvents_SinkHelper)helper).m_dwCookie);
+        }
     }
 
     internal sealed partial class _ISTCStreamQoSEvents_EventProvider
@@ -263,6 +272,15 @@ namespace STCServLib
         {
             add { add_QualityException(value); }
             remove { remove_QualityException(value); }
+        }
+
+        /// <summary>
+        /// Called by Dispose in place of the finalizer.
+        /// </summary>
+        void Finalize()
+        {
+            lock (this)
+                EventProviderRelease.Release(ref m_ConnectionPoint, ref m_aEventSinkHelpers, helper => ((_ISTCStreamQoSEvents_SinkHelper)helper).m_dwCookie);
         }
     }
 
@@ -285,6 +303,15 @@ namespace STCServLib
             add { add_ConsoleOutput(value); }
             remove { remove_ConsoleOutput(value); }
         }
+
+        /// <summary>
+        /// Called by Dispose in place of the finalizer.
+        /// </summary>
+        void Finalize()
+        {
+            lock (this)
+                EventProviderRelease.Release(ref m_ConnectionPoint, ref m_aEventSinkHelpers, helper => ((_IServiceMonitorEvents_SinkHelper)helper).m_dwCookie);
+        }
     }
 
     internal sealed partial class _ISTCRegistrarEvents_EventProvider
@@ -293,6 +320,15 @@ namespace STCServLib
         {
             add { add_ManifestReceived(value); }
             remove { remove_ManifestReceived(value); }
+        }
+
+        /// <summary>
+        /// Called by Dispose in place of the finalizer.
+        /// </summary>
+        void Finalize()
+        {
+            lock (this)
+                EventProviderRelease.Release(ref m_ConnectionPoint, ref m_aEventSinkHelpers, helper => ((_ISTCRegistrarEvents_SinkHelper)helper).m_dwCookie);
         }
     }
 
