@@ -111,7 +111,7 @@ namespace ControlCenter_Loading
                 {
                     string sTemp = WallPaper.GetValue("LogPixels").ToString();
                     double.TryParse(sTemp, out dScal);
-                    // The LogPixels values 96, 120 and 144 map to scales 1.0, 1.4 and 1.5. Any
+                    // The LogPixels values 96, 120 and 144 map to scales 1.0, 1.25 and 1.5. Any
                     // other value is only divided by 100, e.g. 110 gives 1.1.
                     if (dScal==96)
                     {
@@ -119,7 +119,7 @@ namespace ControlCenter_Loading
                     }
                     else if (dScal == 120)
                     {
-                        dScal = 140.0;
+                        dScal = 125.0;
                     }
                     else if (dScal == 144)
                     {
@@ -129,6 +129,7 @@ namespace ControlCenter_Loading
                 }
                 else
                     dScal = 1;
+                WallPaper.Close();
             }
 
             //20170525 依據目前的螢幕大小來做顯示位置的偏移
