@@ -129,7 +129,11 @@ namespace Intel.STC.Net
 
         private void OnStreamSuspend(Object sender, bool bSuspend)
         {
-            var item = _myStreams.FirstOrDefault(u => u.Value._stream == (sender as NetStream));
+            KeyValuePair<Guid, streamBundle> item;
+            lock (_myStreams)
+            {
+                item = _myStreams.FirstOrDefault(u => u.Value._stream == (sender as NetStream));
+            }
             if ((item.Key != Guid.Empty) && (Suspend != null))
                 Suspend(item.Key, bSuspend);
         }
@@ -196,7 +200,8 @@ namespace Intel.STC.Net
         {
             lock (_myStreams)
             {
-                if (_myStreams.Count == 0 && data is ISendComplete)
+                // Data that no stream takes is complete at once.
+                if (!_myStreams.Keys.Any(predicate) && data is ISendComplete)
                 {
                     var iCompleteIfDataNotSent = (ISendComplete)data;
                     iCompleteIfDataNotSent.AddRef();
@@ -229,7 +234,11 @@ namespace Intel.STC.Net
         public void Disconnect()
         {
             _bShutDown = true;
-            var qsList = _myStreams.Keys.ToList();
+            List<Guid> qsList;
+            lock (_myStreams)
+            {
+                qsList = _myStreams.Keys.ToList();
+            }
             foreach (var qs in qsList)
             {
                 Disconnect(qs);
@@ -391,7 +400,8 @@ namespace Intel.STC.Net
             if (failpass)
             {
                 object o;
-                while ((o = sb._sendQue.popOrWait(-1)) != null)
+                // What is queued now is released without waiting: only Disconnect would signal.
+                while ((o = sb._sendQue.popOrWait(0)) != null)
                 {
                     if (o is ISendComplete)
                     {
@@ -400,7 +410,14 @@ namespace Intel.STC.Net
                     }
                 }
             }
-            if (SessionDisconnect != null)
+            // The receive thread reports the end of its session, a caller's Disconnect included;
+            // this thread reports only a session still connected, which it ends itself.
+            bool connected;
+            lock (_myStreams)
+            {
+                connected = _myStreams.ContainsKey(sb._qs.Guid);
+            }
+            if (connected && SessionDisconnect != null)
                 SessionDisconnect(this, new DisconnectEventArgs(sb._qs.Guid));
             Disconnect(sb._qs.Guid);
         }
