@@ -117,7 +117,7 @@ namespace IntelSTC.Tests
             Assert.False(gadget.ParseManifest("<Gadget GUID=\"" + gadget.Guid + "\">" + application + "</Gadget>"));
 
             STCGadget other = new STCGadget(Guid.NewGuid(), 1);
-            Assert.True(other.ParseManifest("<Gadget GUID=\"" + Guid.NewGuid() + "\" installed=\"0\">" + application + "<asset name=\"x\" /></Gadget>"));
+            Assert.False(other.ParseManifest("<Gadget GUID=\"" + Guid.NewGuid() + "\" installed=\"0\">" + application + "<asset name=\"x\" /></Gadget>"));
             Assert.Equal(STCGadget.InstalledStatus.NotInstalled, other.Installed);
 
             Assert.True(gadget.ParseManifest("<Gadget GUID=\"" + gadget.Guid + "\" installed=\"0\"><asset name=\"x\" /></Gadget>"));

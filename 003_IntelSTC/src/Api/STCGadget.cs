@@ -10,6 +10,7 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace Intel.STC.Api
 {
@@ -295,6 +296,7 @@ namespace Intel.STC.Api
                     process.originalInviteSession,
                     (sender as System.Diagnostics.Process).ExitCode));
             }
+            (sender as System.Diagnostics.Process).Dispose();
         }
         #endregion
 
@@ -607,15 +609,12 @@ namespace Intel.STC.Api
                 {
                     parameters = _serverArgs;
                     parameters = parameters.Replace("%1", (qs.Guid.ToString("B")));
-                    // Doubling a trailing backslash keeps it from escaping a closing quote placed
-                    // after %2 in the template; for example, a name ending in one backslash ends
-                    // in two.
-                    if (qs.User.Name.EndsWith("\\"))
-                    {
-                        qs.User.Name += "\\";
-                    }
-                    // Quotes in the user name become \" so the name stays one quoted argument.
-                    parameters = parameters.Replace("%2", qs.User.Name.Replace("\"", "\\\""));
+                    // Backslashes before a quote, and trailing ones that a closing quote placed
+                    // after %2 in the template follows, are doubled, and each quote becomes \", so
+                    // the name stays one quoted argument. The session's user name is not changed.
+                    string userName = Regex.Replace(qs.User.Name, @"(\\*)""", @"$1$1\""");
+                    userName = Regex.Replace(userName, @"(\\+)$", "$1$1");
+                    parameters = parameters.Replace("%2", userName);
                     parameters += " ";
                 }
                 else if (qs == null && _STCLaunchArgs != null)
@@ -671,8 +670,9 @@ namespace Intel.STC.Api
                 else
                 {
 
-                    // Other gadgets are started without any exit tracking.
-                    Process.Start(processToStart);
+                    // Other gadgets are started without any exit tracking, so their Process is
+                    // let go at once.
+                    Process.Start(processToStart).Dispose();
                 }
             }
 
@@ -681,8 +681,8 @@ namespace Intel.STC.Api
 
         /// <summary>
         /// Merges a remote manifest into this gadget. A missing GUID attribute or a non-numeric
-        /// maxusers throws out of this method; the GetManifestBy methods catch it. Success depends
-        /// only on the final check, not on the GUID match.
+        /// maxusers throws out of this method; the GetManifestBy methods catch it. A manifest
+        /// whose GUID is another gadget's fails before anything is merged.
         /// </summary>
         public bool ParseManifest(String manifest)
         {
@@ -693,7 +693,9 @@ namespace Intel.STC.Api
             {
                 TextReader textReader = new StringReader(manifest);
 
-                XmlTextReader reader = new XmlTextReader(textReader);
+                // With no resolver, external entities and DTD references in the manifest are not
+                // fetched.
+                XmlTextReader reader = new XmlTextReader(textReader) { XmlResolver = null };
                 bool bDontRead = false;
 
                 // After ReadBase64, the reader already sits on the node following the image.
@@ -714,10 +716,8 @@ namespace Intel.STC.Api
                                     if (guid != Guid)
                                     {
                                         _bSucceed = false;
-                                        // On a GUID mismatch, only the installed attribute is
-                                        // skipped. Later application, image and asset elements are
-                                        // still merged.
-                                        continue;
+                                        // A manifest of another gadget is not merged at all.
+                                        return _bSucceed;
                                     }
                                 }
 
@@ -900,7 +900,7 @@ namespace Intel.STC.Api
 
                 foreach (Asset item in Assets)
                 {
-                    if (item.name.ToLower() == name.ToLower())
+                    if (item.name != null && item.name.ToLower() == name.ToLower())
                     {
                         asset = item;
                         break;
@@ -953,7 +953,8 @@ namespace Intel.STC.Api
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Equal gadgets have the same GUID, so they hash alike.
+            return _guid.GetHashCode();
         }
 
         /// <summary>
