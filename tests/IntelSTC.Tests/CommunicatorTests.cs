@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Intel.STC.Api;
 using Intel.STC.Net;
@@ -41,6 +42,23 @@ namespace IntelSTC.Tests
             }
         }
 
+        /// <summary>
+        /// Data that wants to know when it has been sent.
+        /// </summary>
+        private sealed class Completion : ISendComplete
+        {
+            public readonly TaskCompletionSource<bool> Released = new TaskCompletionSource<bool>();
+
+            public void AddRef()
+            {
+            }
+
+            public void Release()
+            {
+                Released.TrySetResult(true);
+            }
+        }
+
         [Fact]
         public void CommunicatorsInTwoProcessesExchangeMessagesUntilOneCloses()
         {
@@ -48,9 +66,14 @@ namespace IntelSTC.Tests
             TaskCompletionSource<STCSession> started = new TaskCompletionSource<STCSession>();
             TaskCompletionSource<string> received = new TaskCompletionSource<string>();
             TaskCompletionSource<Guid> disconnected = new TaskCompletionSource<Guid>();
+            int disconnects = 0;
             communicator.CommStarted += session => started.TrySetResult(session);
             communicator.MessageReceived += (sender, e) => received.TrySetResult(e.qu.User.Name + ": " + Encoding.UTF8.GetString(e.data));
-            communicator.SessionDisconnect += (sender, e) => disconnected.TrySetResult(e.qsGuid);
+            communicator.SessionDisconnect += (sender, e) =>
+            {
+                Interlocked.Increment(ref disconnects);
+                disconnected.TrySetResult(e.qsGuid);
+            };
             communicator.Start(new CommandLineParams());
 
             using (Process peer = Host.StartExample("--sessionguid " + Host.LocalSession, "peer"))
@@ -61,10 +84,15 @@ namespace IntelSTC.Tests
                 peer.StandardInput.WriteLine("pong");
                 peer.StandardInput.Flush();
                 Assert.Equal("peer: pong", Host.Await(received));
+                // Data for no open stream is complete at once.
+                Completion unsent = new Completion();
+                communicator.Send(unsent, 0, guid => false);
+                Assert.True(Host.Await(unsent.Released));
 
                 peer.StandardInput.Close();
                 Assert.Equal(session.Guid, Host.Await(disconnected));
                 Assert.True(peer.WaitForExit(20000));
+                Assert.Equal(1, disconnects);
             }
             communicator.UnregisterGadget();
         }
