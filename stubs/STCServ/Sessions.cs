@@ -19,11 +19,12 @@ namespace STCServ
 
         /// <summary>
         /// Like a discovery service, it reports every session again at each heartbeat, so sessions
-        /// published later arrive too.
+        /// published later arrive too. A heartbeat that fails is only written out, as a service's
+        /// would stay on its side.
         /// </summary>
         public Sessions()
         {
-            heartbeat = new Timer(state => RefreshSessions(), null, HeartbeatMS, HeartbeatMS);
+            heartbeat = new Timer(state => StandIn.Call(RefreshSessions), null, HeartbeatMS, HeartbeatMS);
         }
 
         /// <summary>

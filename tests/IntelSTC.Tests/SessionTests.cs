@@ -48,6 +48,23 @@ namespace IntelSTC.Tests
         }
 
         [Fact]
+        public void AFailedRefreshMakesTheSharedNeighborhoodNew()
+        {
+            STCNeighborhood shared = STCNeighborhood.Instance;
+            string unreadable = Path.Combine(Host.Folder, "unreadable.xml");
+            File.WriteAllText(unreadable, "<Session");
+            try
+            {
+                shared.FindUsers();
+            }
+            finally
+            {
+                File.Delete(unreadable);
+            }
+            Assert.NotSame(shared, STCNeighborhood.Instance);
+        }
+
+        [Fact]
         public void ParseReadsAFullRecordAndFiltersItsGadgetsAgainstThoseInstalledHere()
         {
             Guid installedHere = Guid.NewGuid();
@@ -93,6 +110,8 @@ namespace IntelSTC.Tests
             Assert.True(loose.Expired);
 
             Assert.Null(STCSession.Parse(session + " Status=\"Available\" />"));
+            // The configuration gadget listed, and no gadget installed here.
+            Assert.NotNull(STCSession.Parse(session + "><Gadget GUID=\"{51D6A3EA-C650-42C6-B4D7-9105A0C71151}\" />" + User() + "</Session>"));
             Assert.Throws<Exception>(() => STCSession.Parse(session + "><Gadget GUID=\"bad\" />" + User() + "</Session>"));
             Assert.Throws<Exception>(() => STCSession.Parse(session + "><Gadget GUID=\"" + Guid.NewGuid() + "\" VERSION=\"40000\" />" + User() + "</Session>"));
         }

@@ -168,7 +168,7 @@ namespace Intel.STC.Api
         { app.RefreshSessions(); }
         catch
         {
-          // A failed refresh only marks the singleton unstable.
+          // A failed refresh marks the singleton unstable, so Instance replaces it.
           lock (typeof(STCNeighborhood))
           {
             _instanceUnstable = true;
@@ -189,8 +189,14 @@ namespace Intel.STC.Api
         {
           if (_instance == null || _instanceUnstable)
           {
-            // A new instance is created only when none exists. Start and FindUsers run outside the
-            // type lock, so another caller can get the instance before discovery has started.
+            // An unstable instance is dropped, and a new one is created in its place. Start and
+            // FindUsers run outside the type lock, so another caller can get the instance before
+            // discovery has started.
+            if (_instanceUnstable)
+            {
+              _instance = null;
+              _instanceUnstable = false;
+            }
             if (_instance == null)
             {
               _instance = new STCNeighborhood();

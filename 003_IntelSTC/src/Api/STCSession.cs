@@ -444,7 +444,7 @@ namespace Intel.STC.Api
 
                                 ns._statustext = "";
                                 string val4 = r.GetAttribute("StatusText");
-                                if (val4 != "")
+                                if (!String.IsNullOrEmpty(val4))
                                     ns._statustext = val4;
 
                                 userName = r.GetAttribute("UserName");
@@ -705,16 +705,16 @@ namespace Intel.STC.Api
 
         /// <summary>
         /// Reads the Guids of the locally installed gadgets out of the registry
-        /// without further checks.
+        /// without further checks. Without the key the list is empty.
         /// </summary>
         private static List<Guid> GetLocalGadgetGuids()
         {
-            List<Guid> guids = null;
+            List<Guid> guids = new List<Guid>();
             Microsoft.Win32.RegistryKey gadgets_key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Intel\STC\Gadgets",false);
             if( gadgets_key != null )
             {
-                guids = new List<Guid>();
                 String[] subkeynames = gadgets_key.GetSubKeyNames();
+                gadgets_key.Close();
                 
                 foreach( string s in subkeynames )
                 {

@@ -370,6 +370,7 @@ namespace Intel.STC.Api
             try
             {
                 System.Net.Sockets.TcpClient dummy = (new System.Net.Sockets.TcpClient());
+                dummy.Close();
             }
             catch (UnauthorizedAccessException)
             {
