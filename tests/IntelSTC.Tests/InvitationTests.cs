@@ -1,5 +1,10 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Intel.STC.Api;
@@ -109,9 +114,11 @@ namespace IntelSTC.Tests
         [Fact]
         public void AcceptOneResponderStopsAfterItsFirstInvitation()
         {
-            STCResponder responder = StartResponder(true);
+            // Without an InviteReceived handler the invitation is accepted at once.
+            STCResponder responder = new STCResponder(AppId(), false);
             TaskCompletionSource<NetStream> completed = new TaskCompletionSource<NetStream>();
             responder.CommunicationStarted += (session, stream) => completed.SetResult(stream);
+            responder.Start();
 
             Assert.Equal(InviteResponse.ACCEPTED, Invite());
             Host.Await(completed).Close();
@@ -147,6 +154,66 @@ namespace IntelSTC.Tests
         }
 
         [Fact]
+        public void SingleAppLetsGoOfEachInvitationWhenItCompletes()
+        {
+            // Accepting many: after a rejected and an accepted invitation, the next is asked too.
+            STCSingleApp many = new STCSingleApp(app) { Rules = InviteRules_t.AcceptMany };
+            int asked = 0;
+            many.InviteReceived += session => many.RespondToInvite(asked++ > 0);
+            BlockingCollection<NetStream> streams = new BlockingCollection<NetStream>();
+            many.CommunicationStarted += (session, stream, server) => streams.Add(stream);
+            many.Start(false, null);
+            Assert.Equal(InviteResponse.REJECTED, Invite());
+            foreach (int accepted in new[] { 1, 2 })
+            {
+                Assert.Equal(InviteResponse.ACCEPTED, Invite());
+                NetStream stream;
+                Assert.True(streams.TryTake(out stream, TimeSpan.FromSeconds(20)));
+                Assert.NotNull(stream);
+                stream.Close();
+            }
+            Assert.Equal(3, asked);
+            many.Dispose();
+
+            // Accepting one: a rejected invitation ends it as well, with a stream handler there.
+            STCSingleApp single = new STCSingleApp(app);
+            single.InviteReceived += session => single.RespondToInvite(false);
+            single.CommunicationStarted += (session, stream, server) => { };
+            single.Start(false, null);
+            Assert.Equal(InviteResponse.REJECTED, Invite());
+            Thread.Sleep(500);
+            Assert.Equal(InviteResponse.NOTINSTALLED, Invite());
+            single.Dispose();
+        }
+
+        [Fact]
+        public void SingleAppChecksEachSessionAgainstItsOwnMutex()
+        {
+            // A published session that never answers keeps the app's own invitation out.
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            Guid invited = Guid.NewGuid();
+            string record = Path.Combine(Host.Folder, invited + ".xml");
+            File.WriteAllText(record, "<Session GUID=\"" + invited + "\" Port=\"" + ((IPEndPoint)silent.LocalEndpoint).Port + "\" />");
+            STCSingleApp single = new STCSingleApp(app);
+            TaskCompletionSource<STCSession> duplicate = new TaskCompletionSource<STCSession>();
+            single.DuplicateSession += session => duplicate.TrySetResult(session);
+            single.Start(true, new STCSession(invited));
+
+            // Another instance holds this process's session, so its invitation is a duplicate.
+            STCAppMutex other = new STCAppMutex(app.ToString() + Host.LocalSession.ToString());
+            STCInitiator initiator = new STCInitiator(app);
+            initiator.Start(local);
+            Assert.Equal(Host.LocalSession, Host.Await(duplicate).Guid);
+
+            initiator.Dispose();
+            other.releaseMutex();
+            single.Dispose();
+            silent.Stop();
+            File.Delete(record);
+        }
+
+        [Fact]
         public void MultiAppServerDispatchesQueuedInvitationsInTurn()
         {
             STCResponder responder = StartResponder(true, true);
@@ -164,11 +231,14 @@ namespace IntelSTC.Tests
             Assert.True(server.Invite(one));
             Assert.True(server.Invite(two));
 
-            foreach (string expected in new[] { "one ACCEPTED", "one stream", "two ACCEPTED", "two stream" })
+            foreach (string expected in new[] { "one ACCEPTED", "one stream", "two ACCEPTED", "two stream", "one ACCEPTED", "one stream" })
             {
                 string happened;
                 Assert.True(events.TryTake(out happened, TimeSpan.FromSeconds(20)), "no " + expected);
                 Assert.Equal(expected, happened);
+                // A session is invited again once its first invitation has finished.
+                if (expected == "two stream")
+                    Assert.True(server.Invite(one));
             }
             server.Dispose();
             responder.Dispose();
@@ -187,15 +257,36 @@ namespace IntelSTC.Tests
         }
 
         [Fact]
-        public void CloudAuthorizationReachesTheHandlerWithTheServiceAnswer()
+        public void CloudAuthorizationAndRegistrationReachEveryHandler()
         {
             STCInitiator initiator = new STCInitiator(AppId());
-            TaskCompletionSource<STCCloudAuthorizationMessage> required = new TaskCompletionSource<STCCloudAuthorizationMessage>();
-            initiator.CloudAuthorizationRequired += message => required.SetResult(message);
+            STCResponder responder = new STCResponder(AppId());
+            BlockingCollection<string> reached = new BlockingCollection<string>();
+            foreach (string handler in new[] { "first", "second" })
+            {
+                initiator.CloudAuthorizationRequired += message => reached.Add("initiator " + handler + " " + message.Reason);
+                responder.CloudAuthorizationRequired += message => reached.Add("responder " + handler + " " + message.Reason);
+                initiator.ApplicationRegistrationRequired += message => reached.Add("initiator " + handler + " registration");
+                responder.ApplicationRegistrationRequired += message => reached.Add("responder " + handler + " registration");
+            }
 
             initiator.StartCloudAuthorization();
+            responder.StartCloudAuthorization();
+            Assert.True(initiator.CallApplicationRegistrationRequired(null));
+            Assert.True(responder.CallApplicationRegistrationRequired(null));
 
-            Assert.Equal(STCCloudAuthorizationReason_t.StcUserAuthenticationRequired, Host.Await(required).Reason);
+            string[] expected =
+            {
+                "initiator first StcUserAuthenticationRequired", "initiator first registration",
+                "initiator second StcUserAuthenticationRequired", "initiator second registration",
+                "responder first StcUserAuthenticationRequired", "responder first registration",
+                "responder second StcUserAuthenticationRequired", "responder second registration"
+            };
+            List<string> happened = new List<string>();
+            string line;
+            while (happened.Count < expected.Length && reached.TryTake(out line, TimeSpan.FromSeconds(20)))
+                happened.Add(line);
+            Assert.Equal(expected, happened.OrderBy(reach => reach, StringComparer.Ordinal));
         }
     }
 }

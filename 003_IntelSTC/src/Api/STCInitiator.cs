@@ -96,9 +96,12 @@ namespace Intel.STC.Api
     {
       // Handlers run asynchronously through BeginInvoke, so this returns before they finish. False
       // means nobody is subscribed, and the caller has to handle authorization another way.
-      if (cloudAuthorizationRequired != null)
+      // BeginInvoke takes a single target, so each subscribed handler is queued on its own.
+      CloudAuthorizationRequiredHandler handlers = cloudAuthorizationRequired;
+      if (handlers != null)
       {
-        cloudAuthorizationRequired.BeginInvoke(message, null, null);
+        foreach (CloudAuthorizationRequiredHandler handler in handlers.GetInvocationList())
+          handler.BeginInvoke(message, null, null);
         return true;
       }
       return false;
@@ -106,9 +109,11 @@ namespace Intel.STC.Api
 
     public bool CallApplicationRegistrationRequired(STCCloudAuthorizationMessage message)
     {
-      if (applicationRegistrationRequired != null)
+      ApplicationRegistrationRequiredHandler handlers = applicationRegistrationRequired;
+      if (handlers != null)
       {
-        applicationRegistrationRequired.BeginInvoke(message, null, null);
+        foreach (ApplicationRegistrationRequiredHandler handler in handlers.GetInvocationList())
+          handler.BeginInvoke(message, null, null);
         return true;
       }
       return false;
@@ -400,13 +405,16 @@ namespace Intel.STC.Api
           iGStatus = InviteResponse.NOTINSTALLED;
           break;
       }
-      // Handlers run synchronously on the thread that delivered the COM callback.
-      if (inviteeResponded != null) inviteeResponded.Invoke(session, iGStatus);
+      // Handlers run synchronously on the thread that delivered the COM callback. Each event is
+      // read once, so a handler removed meanwhile cannot leave a null to be invoked.
+      InviteeRespondedHandler responded = inviteeResponded;
+      if (responded != null) responded.Invoke(session, iGStatus);
 
       if (iGStatus == InviteResponse.ACCEPTED)
       {
         //non-blocking callback
-        if (communicationStarted != null) communicationStarted.Invoke(session, new NetStream(stream));
+        CommunicationStartedHandler started = communicationStarted;
+        if (started != null) started.Invoke(session, new NetStream(stream));
       }
 
       bool done;

@@ -325,9 +325,12 @@ namespace Intel.STC.Api
         activeInviteApp.InviteeResponded += inviteeRespondedDelegate;
         activeInviteApp.InviteReceived += inviteReceivedDelegate;
 
-        // Add throws ArgumentException if this session was dispatched before, because finished
-        // apps stay in sessionDict.
-        sessionDict.Add(activeInviteSession, activeInviteApp);
+        // A session dispatched before has a finished app in sessionDict, already disposed; the new
+        // app takes its place. The lock keeps Dispose from enumerating the dictionary meanwhile.
+        lock (this)
+        {
+          sessionDict[activeInviteSession] = activeInviteApp;
+        }
 
         activeInviteApp.Start(true, activeInviteSession);
       }
@@ -411,8 +414,9 @@ namespace Intel.STC.Api
     /// </summary>
     public void Dispose()
     {
-      // Clearing the queue stops further dispatch. Every app ever started is in sessionDict,
-      // including the active one, and is disposed here.
+      // Clearing the queue stops further dispatch. Every session's latest app is in sessionDict,
+      // including the active one, and is disposed here; an earlier one was disposed when it
+      // finished.
       lock (this)
       {
         if (activeInviteSession != null)

@@ -42,11 +42,14 @@ namespace Intel.STC.Api
         /// <returns>True if the event was called, false otherwise</returns>
         public bool CallCloudAuthorizationRequired(STCCloudAuthorizationMessage message)
         {
-            if (null != CloudAuthorizationRequired)
+            CloudAuthorizationRequiredHandler handlers = CloudAuthorizationRequired;
+            if (null != handlers)
             {
-                // BeginInvoke runs the handler on a thread-pool thread. True means the call was
-                // queued, not that the handler has run or succeeded.
-                CloudAuthorizationRequired.BeginInvoke(message, null, null);
+                // BeginInvoke runs each handler on a thread-pool thread; it takes a single target,
+                // so every subscribed handler is queued on its own. True means the calls were
+                // queued, not that the handlers have run or succeeded.
+                foreach (CloudAuthorizationRequiredHandler handler in handlers.GetInvocationList())
+                    handler.BeginInvoke(message, null, null);
                 return true;
             }
             else return false;
@@ -59,9 +62,11 @@ namespace Intel.STC.Api
         /// <returns>True if the event was called, false otherwise</returns>
         public bool CallApplicationRegistrationRequired(STCCloudAuthorizationMessage message)
         {
-            if (null != ApplicationRegistrationRequired)
+            ApplicationRegistrationRequiredHandler handlers = ApplicationRegistrationRequired;
+            if (null != handlers)
             {
-                ApplicationRegistrationRequired.BeginInvoke(message, null, null);
+                foreach (ApplicationRegistrationRequiredHandler handler in handlers.GetInvocationList())
+                    handler.BeginInvoke(message, null, null);
                 return true;
             }
             else return false;
@@ -316,8 +321,12 @@ namespace Intel.STC.Api
             {
                 // we do not have a handler registered, so auto-respond yes.
                 outputDebug(" auto-accepting because particle does not have invite handler");
-                // An auto-accepted invitation is never stored in _activeInvites, so its completion
-                // finds no session and CommunicationStarted is not raised for it.
+                // An auto-accepted invitation is stored as well, so its completion finds its
+                // session and raises CommunicationStarted.
+                lock (_activeInvites)
+                {
+                    _activeInvites.Add(inviteHandle, openSession);
+                }
                 RespondToInvite(inviteHandle, true);
                 return;
             }
@@ -326,8 +335,7 @@ namespace Intel.STC.Api
             lock (_activeInvites)
             {
                 // Add throws ArgumentException if the handle is already pending, and then
-                // InviteReceived is not raised. The entry is removed only in
-                // inviteCompleteCallback, and only when CommunicationStarted has a handler.
+                // InviteReceived is not raised. The entry is removed in inviteCompleteCallback.
                 _activeInvites.Add(inviteHandle, openSession);
             }
 
@@ -391,6 +399,13 @@ namespace Intel.STC.Api
 
                         _activeInvites.Remove(inviteId);
                     }
+                }
+            }
+            else
+            {
+                lock (_activeInvites)
+                {
+                    _activeInvites.Remove(inviteId);
                 }
             }
 

@@ -1,5 +1,6 @@
 using System.Runtime.InteropServices; // for marshaling
 using System;
+using System.Collections.Generic;
 using STCServLib;
 
 namespace Intel.STC.Api
@@ -13,7 +14,7 @@ namespace Intel.STC.Api
 
         private Guid myGuid;
 
-        private STCAppMutex syncMutex = null;
+        private readonly Dictionary<string, STCAppMutex> syncMutexes = new Dictionary<string, STCAppMutex>();
         private STCUser remoteUser = null;
         private STCInvitation activeInvitation = null;
 
@@ -139,17 +140,30 @@ namespace Intel.STC.Api
 
             CommunicationDelegate commDelegate = CommunicationStarted;
 
-            // CommunicationStarted fires on every completion; a null stream tells the handler the
-            // invite was not accepted.
-            if (commDelegate != null)
+            // The completed invitation is let go here, so the next invite is taken. Only the active
+            // invitation's completion counts; one this side rejected was let go by RespondToInvite,
+            // and an auto-rejected one was never active.
+            STCInvitation completed;
+            lock (this)
+            {
+                completed = activeInvitation;
+                if (completed != null && completed.InviteId == inviteId)
+                    activeInvitation = null;
+                else
+                    completed = null;
+            }
+
+            // CommunicationStarted fires on the active invitation's completion; a null stream tells
+            // the handler the invite was not accepted.
+            if (commDelegate != null && completed != null)
             {
                 if (response == InviteResponse.ACCEPTED)
                 {
-                    commDelegate(activeInvitation.Session, new Intel.STC.Net.NetStream(stream), amServer);
+                    commDelegate(completed.Session, new Intel.STC.Net.NetStream(stream), amServer);
                 }
                 else
                 {
-                    commDelegate(activeInvitation.Session, null, amServer);
+                    commDelegate(completed.Session, null, amServer);
                 }
             }
 
@@ -323,12 +337,15 @@ namespace Intel.STC.Api
             releaseInviteResources();
             releaseGadgetResources();
 
-            // The mutex is released only here, not in Stop or the finalizer, so a stopped instance
-            // still blocks duplicate sessions.
-            if (syncMutex != null)
+            // The mutexes are released only here, not in Stop or the finalizer, so a stopped
+            // instance still blocks duplicate sessions.
+            lock (this)
             {
-                syncMutex.releaseMutex();
-                syncMutex = null;
+                foreach (STCAppMutex syncMutex in syncMutexes.Values)
+                {
+                    syncMutex.releaseMutex();
+                }
+                syncMutexes.Clear();
             }
         }
 
@@ -474,11 +491,15 @@ namespace Intel.STC.Api
                 // remote session gets through.
                 string mtxStr = myGuid.ToString() + session.Guid.ToString();
 
-                // The mutex is made once; later sessions reuse the first one, whichever session
-                // name it was built with.
-                if (syncMutex == null)
+                // Each session gets its own mutex, made on its first check and kept until Dispose.
+                STCAppMutex syncMutex;
+                lock (this)
                 {
-                    syncMutex = new STCAppMutex(mtxStr);
+                    if (!syncMutexes.TryGetValue(mtxStr, out syncMutex))
+                    {
+                        syncMutex = new STCAppMutex(mtxStr);
+                        syncMutexes.Add(mtxStr, syncMutex);
+                    }
                 }
 
                 if (syncMutex.GotMutex == false)
