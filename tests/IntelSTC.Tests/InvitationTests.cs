@@ -164,7 +164,7 @@ namespace IntelSTC.Tests
             many.CommunicationStarted += (session, stream, server) => streams.Add(stream);
             many.Start(false, null);
             Assert.Equal(InviteResponse.REJECTED, Invite());
-            foreach (int accepted in new[] { 1, 2 })
+            for (int accepted = 0; accepted < 2; accepted++)
             {
                 Assert.Equal(InviteResponse.ACCEPTED, Invite());
                 NetStream stream;
