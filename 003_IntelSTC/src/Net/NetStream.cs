@@ -15,7 +15,7 @@ namespace Intel.STC.Net
 
     /// <summary>
     /// Data that wants to know when it has been sent: Communicator calls AddRef once per stream it
-    /// is queued on and Release once per send, or at once when no stream is open.
+    /// is queued on and Release once per send, or at once when no open stream takes it.
     /// </summary>
     public interface ISendComplete
     {
