@@ -367,9 +367,7 @@ namespace Intel.STC.Api
                     // notification is raised after the lock is released.
                     if (!STCGadget.CompareSets(_set, value))
                     {
-                        STCGadgetSet tmp = _set;
                         _set = value;
-                        if (tmp != null) tmp = null;
                         changed = true;
                     }
                 }
@@ -405,7 +403,7 @@ namespace Intel.STC.Api
             bool isGuestUser = principal.IsInRole(WindowsBuiltInRole.Guest);
 
             try {
-                bool os_isNetwordingSupported = STCUser.IsNetworkingSupported();
+                bool os_isNetworkingSupported = STCUser.IsNetworkingSupported();
                 // doWeRepeat is true only right after an Avatar element, when the reader already
                 // sits on an unread node.
                 while (doWeRepeat || r.Read()) 
@@ -413,8 +411,8 @@ namespace Intel.STC.Api
                     doWeRepeat = false;
                     if (r.IsStartElement()) 
                     {
-                        string val1 = r.Name;
-                        switch (val1) 
+                        string element = r.Name;
+                        switch (element) 
                         {
                         case "Gadget":
                             // A missing or malformed GUID attribute throws here, and the throw
@@ -434,18 +432,18 @@ namespace Intel.STC.Api
 
                         case "Session":
 
-                                string val2 = r.GetAttribute("GUID");
-                                if (val2 != null && val2.Length > 0)
-                                    ns.guid = new Guid(val2);
+                                string sessionGuid = r.GetAttribute("GUID");
+                                if (sessionGuid != null && sessionGuid.Length > 0)
+                                    ns.guid = new Guid(sessionGuid);
 
-                                string val3 = r.GetAttribute("Device");
-                                if (val3 != null && val3.Length > 0)
-                                    ns.device = new STCDevice(new Guid(val3));
+                                string deviceGuid = r.GetAttribute("Device");
+                                if (deviceGuid != null && deviceGuid.Length > 0)
+                                    ns.device = new STCDevice(new Guid(deviceGuid));
 
                                 ns._statustext = "";
-                                string val4 = r.GetAttribute("StatusText");
-                                if (!String.IsNullOrEmpty(val4))
-                                    ns._statustext = val4;
+                                string statusText = r.GetAttribute("StatusText");
+                                if (!String.IsNullOrEmpty(statusText))
+                                    ns._statustext = statusText;
 
                                 userName = r.GetAttribute("UserName");
                                 ns.locale = r.GetAttribute("Locale");
@@ -512,7 +510,7 @@ namespace Intel.STC.Api
                             // whole.
                             do
                             {
-                                cnt = r.ReadBase64(cbuff, 0, 100000);
+                                cnt = r.ReadBase64(cbuff, 0, cbuff.Length);
                                 if (cnt > 0) ms.Write(cbuff, 0, cnt);
                             } while (cnt > 0 && r.Name == "Avatar");
 
@@ -554,7 +552,7 @@ namespace Intel.STC.Api
                     {
                         if (g.Installed == STCGadget.InstalledStatus.NotInstalled)
                         {
-                            if (os_isNetwordingSupported || g.GuestSupported)
+                            if (os_isNetworkingSupported || g.GuestSupported)
                             {
                                 ns._set.Add(g);
                                 g.Installed = STCGadget.InstalledStatus.InstalledLocallyAndRemotely;
@@ -562,7 +560,7 @@ namespace Intel.STC.Api
                         }
                         else if (g.Installed == STCGadget.InstalledStatus.InstalledLocallyNoManifest)
                         {
-                            if (os_isNetwordingSupported || g.GuestSupported)
+                            if (os_isNetworkingSupported || g.GuestSupported)
                             {
                                 ns._set.Add(g);
                                 g.Installed = STCGadget.InstalledStatus.InstalledLocallyNoManifestAndRemotely;
@@ -606,7 +604,7 @@ namespace Intel.STC.Api
                     {
                         if (g.Installed == STCGadget.InstalledStatus.NotInstalled)
                         {
-                            if (os_isNetwordingSupported || g.GuestSupported)
+                            if (os_isNetworkingSupported || g.GuestSupported)
                             {
                                 ns._set.Add(g);
                                 g.Installed = STCGadget.InstalledStatus.InstalledLocallyAndRemotely;
@@ -614,7 +612,7 @@ namespace Intel.STC.Api
                         }
                         else if (g.Installed == STCGadget.InstalledStatus.InstalledLocallyNoManifest)
                         {
-                            if (os_isNetwordingSupported || g.GuestSupported)
+                            if (os_isNetworkingSupported || g.GuestSupported)
                             {
                                 ns._set.Add(g);
                                 g.Installed = STCGadget.InstalledStatus.InstalledLocallyNoManifestAndRemotely;

@@ -198,7 +198,7 @@ namespace Intel.STC.Api
                     // arrives as 100000 + 100000 + 50000 and is stored whole.
                     do
                     {
-                        readBytes = r.ReadBase64(avatarBytesBuffer, 0, 100000);
+                        readBytes = r.ReadBase64(avatarBytesBuffer, 0, avatarBytesBuffer.Length);
                         if (readBytes > 0)
                             memStream.Write(avatarBytesBuffer, 0, readBytes);
                     } while (readBytes > 0 && r.Name == "Avatar");
@@ -270,7 +270,7 @@ namespace Intel.STC.Api
             // may lack its discovery delegate if AddDiscoveryDelegate threw.
             try
             {
-                string xml = STCServer.Instance.UserXml((STCServer.Instance.LocalUserSession));
+                string xml = STCServer.Instance.UserXml(STCServer.Instance.LocalUserSession);
                 if (xml != null && xml.Length > 0)
                 {
 
