@@ -287,14 +287,14 @@ namespace Intel.STC.Api
         /// </summary>
         void _process_Exited(object sender, EventArgs e)
         {
-            if (ProcessDoneEvent != null && sender != null && sender is MyProcess)
+            if (ProcessDoneEvent != null && sender != null && sender is InviteProcess)
             {
-                MyProcess process = sender as MyProcess;
+                InviteProcess process = sender as InviteProcess;
 
                 ProcessDoneEvent(sender, new ProcessDoneEventArgs(this,
                     process.originalInviteGadgetGuid,
                     process.originalInviteSession,
-                    (sender as System.Diagnostics.Process).ExitCode));
+                    process.ExitCode));
             }
             (sender as System.Diagnostics.Process).Dispose();
         }
@@ -499,7 +499,7 @@ namespace Intel.STC.Api
         /// Carries the invite context from Launch to _process_Exited, since Exited only supplies
         /// the process as sender.
         /// </summary>
-        class MyProcess : Process
+        class InviteProcess : Process
         {
             public STCGadget originalInviteGadget { get; set; }
             public Guid originalInviteGadgetGuid{ get; set; }
@@ -654,10 +654,10 @@ namespace Intel.STC.Api
                     String guid = extraParams.Substring(extraParams.IndexOf('{') + 1, extraParams.IndexOf('}') - extraParams.IndexOf('{') - 1);
                     // Requires extraParams to contain a braced GUID. A null value or missing
                     // braces throws here, before any process starts.
-                    Guid gg = new System.Guid(guid);
-                    MyProcess process = new MyProcess();
+                    Guid invitedGadgetGuid = new System.Guid(guid);
+                    InviteProcess process = new InviteProcess();
 
-                    process.originalInviteGadgetGuid =gg;
+                    process.originalInviteGadgetGuid =invitedGadgetGuid;
                     process.originalInviteSession=qs;
 
                     // Without EnableRaisingEvents, Exited never fires and ProcessDoneEvent is
@@ -773,9 +773,9 @@ namespace Intel.STC.Api
                                 
                                 if(0 < cb)
                                 {
-                                    byte[] bbb = new byte[cb];
-                                    System.Array.Copy(buffer, bbb, cb);
-                                Icon = bbb;
+                                    byte[] icon = new byte[cb];
+                                    System.Array.Copy(buffer, icon, cb);
+                                Icon = icon;
                                 }
                                 }
                                 bDontRead = true;
@@ -852,7 +852,7 @@ namespace Intel.STC.Api
                 {
                     // The GUIDs are passed in the default format without braces, unlike the file
                     // names. Any COM or parse exception yields false.
-                    String manifest = (GetSTCRegistrar() as STCServLib.ISTCRegistrar).GetRemoteManifestByDevice(deviceGuid.ToString(), _guid.ToString());
+                    String manifest = GetSTCRegistrar().GetRemoteManifestByDevice(deviceGuid.ToString(), _guid.ToString());
                     if (manifest != null && 0 < manifest.Length)
                     {
                         bSucceed = ParseManifest(manifest);
@@ -874,7 +874,7 @@ namespace Intel.STC.Api
             {
                 try
                 {
-                    String manifest = (GetSTCRegistrar() as STCServLib.ISTCRegistrar).GetRemoteManifestBySession(sessionGuid.ToString(), _guid.ToString());
+                    String manifest = GetSTCRegistrar().GetRemoteManifestBySession(sessionGuid.ToString(), _guid.ToString());
                     if (manifest != null && 0 < manifest.Length)
                     {
                         bSucceed = ParseManifest(manifest);
