@@ -188,7 +188,7 @@ namespace Intel.STC.Api
     public static STCApp GetRightApp(Guid guid, STCAppRole role)
     {
       STCApp app = null;
-      // Only an explicit SingleCast role gets an STCSingleApp, with both authorization rules set.
+      // Only an explicit SingleCast role gets an STCSingleApp, and it accepts many invitations.
       // Every other role yields a multi-app server.
       if (role == STCAppRole.SingleCast)
       {

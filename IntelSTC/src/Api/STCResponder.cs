@@ -162,14 +162,14 @@ namespace Intel.STC.Api
         {
 
             myGuid = guid;
-            // The field initializer sets IRR_ONCE first, and this assignment then overrides it.
+            // The field initializer sets AcceptOne first, and this assignment then overrides it.
             _rules = bMultiple ? InviteRules_t.AcceptMany : InviteRules_t.AcceptOne;
             outputDebug("started " + guid.ToString());
         }
 
         /// <summary>
         /// The invite policy for this STC session.
-        /// Default is InviteRule_t.IRR_ONCE.
+        /// Default is InviteRules_t.AcceptOne.
         /// </summary>
         private readonly InviteRules_t _rules = InviteRules_t.AcceptOne;
 
@@ -413,7 +413,7 @@ namespace Intel.STC.Api
             // it's much simpler for us just to always shutdown right now.
             if (_rules == InviteRules_t.AcceptOne)
             {
-                // With IRR_ONCE the COM object is released after the first completed invitation,
+                // With AcceptOne the COM object is released after the first completed invitation,
                 // whatever its status. Invitations that arrive later cannot be answered, because
                 // sendResponse finds comGadget null.
                 releaseGadgetResources();
@@ -451,7 +451,7 @@ namespace Intel.STC.Api
         {
             try
             {
-                // comGadget is null after Stop, after an IRR_ONCE completion or after release, so
+                // comGadget is null after Stop, after an AcceptOne completion or after release, so
                 // this call can throw. The catch-all then disposes the whole responder, and every
                 // later callback and response is ignored. RespondToInvite discards the false
                 // result.

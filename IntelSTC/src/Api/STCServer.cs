@@ -184,8 +184,8 @@ namespace Intel.STC.Api
             // query state local service
             try
             {
-                // Both INITIALIZING and MALFUNCTIONING map to DOWN below. Callers only ever see UP
-                // when the service reports OPERATIONAL.
+                // Both Unavailable and UnableToIdentifyUser map to DOWN below. Callers only ever see
+                // UP when the service reports Available.
                 ServiceState_t rawServiceState = qserv.state;
                 switch (rawServiceState)
                 {

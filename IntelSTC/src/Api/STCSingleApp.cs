@@ -92,14 +92,14 @@ namespace Intel.STC.Api
                     // With no InviteReceived subscriber the invite is accepted at once, so
                     // RespondToInvite finds activeInvitation already set.
                     outputDebug(" auto-accepting because particle does not have invite handler");
-                    remoteUser = (STCUser)newSession.User;
+                    remoteUser = newSession.User;
                     RespondToInvite(true);
                     return;
                 }
 
                 outputDebug(" prompting particle for response");
 
-                remoteUser = (STCUser)newSession.User;
+                remoteUser = newSession.User;
 
                 handlePrompt(newSession);
             }
@@ -167,7 +167,7 @@ namespace Intel.STC.Api
                 }
             }
 
-            // Under RULE_SINGLE the gadget is released after the first completed invite, so no
+            // Under AcceptOne the gadget is released after the first completed invite, so no
             // more invites are taken.
             if (Rules == InviteRules_t.AcceptOne)
             {
@@ -176,7 +176,7 @@ namespace Intel.STC.Api
         }
 
         /// <summary>
-        /// Reply to an invite sent from this side. INVITE_REJECTED and unlisted statuses keep the
+        /// Reply to an invite sent from this side. InviteRejected and unlisted statuses keep the
         /// default REJECTED.
         /// </summary>
         private void inviteeRespondedCallback(uint inviteId, InviteStatus_t status, string sessionGuid, STCStream stream)
