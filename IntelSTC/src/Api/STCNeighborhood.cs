@@ -27,7 +27,7 @@ namespace Intel.STC.Api
     /// </summary>
     readonly Dictionary<Guid, STCSession> localSessionDictionary= new Dictionary<Guid, STCSession>();
 
-    STCServLib.STCSessions app = null;
+    STCServLib.STCSessions sessions = null;
     bool isDisposed = false;
 
     //Instance variable
@@ -81,16 +81,16 @@ namespace Intel.STC.Api
     {
       try
       {
-        // Any failure leaves app null, which makes FindUsers a no-op. The handler's sessionUpdated
-        // reaches this object through weakNeighborhood, so once the neighborhood is collected its
-        // updates are dropped.
-        app = new STCServLib.STCSessionsClass();
-        app.SetSessionUpdateFilter(true, filterMask, "");
-        new DiscoveryHandler(this, app);
+        // Any failure leaves sessions null, which makes FindUsers a no-op. The handler's
+        // sessionUpdated reaches this object through weakNeighborhood, so once the neighborhood is
+        // collected its updates are dropped.
+        sessions = new STCServLib.STCSessionsClass();
+        sessions.SetSessionUpdateFilter(true, filterMask, "");
+        new DiscoveryHandler(this, sessions);
       }
       catch
       {
-        app = null;
+        sessions = null;
       }
     }
 
@@ -162,10 +162,10 @@ namespace Intel.STC.Api
     /// </summary>
     public void FindUsers()
     {
-      if (app != null)
+      if (sessions != null)
       {
         try
-        { app.RefreshSessions(); }
+        { sessions.RefreshSessions(); }
         catch
         {
           // A failed refresh marks the singleton unstable, so Instance replaces it.
@@ -233,9 +233,9 @@ namespace Intel.STC.Api
       // The COM object is released once. Entries in both dictionaries are kept.
       try
       {
-        if (app != null)
-          Marshal.ReleaseComObject(app);
-        app = null;
+        if (sessions != null)
+          Marshal.ReleaseComObject(sessions);
+        sessions = null;
       }
       catch
       {
