@@ -247,14 +247,14 @@ namespace Intel.STC.Net
 
         public void Disconnect(Guid guid)
         {
-            streamBundle action;
+            streamBundle bundle;
             lock (_myStreams)
             {
-                if (_myStreams.TryGetValue(guid, out action))
+                if (_myStreams.TryGetValue(guid, out bundle))
                 {
-                    action._stream.Close();
-                    action._stream.Dispose();
-                    action._sendQue.signal();
+                    bundle._stream.Close();
+                    bundle._stream.Dispose();
+                    bundle._sendQue.signal();
                     _myStreams.Remove(guid);
                 }
             }
@@ -270,17 +270,17 @@ namespace Intel.STC.Net
 
         private void ReceiveThread(object obj)
         {
-            streamBundle act = (streamBundle)obj;
+            streamBundle bundle = (streamBundle)obj;
             bool fbail = false;
             do
             {
                 try
                 {
-                    if (act._stream != null)
+                    if (bundle._stream != null)
                     {
                         int bytesRead = 0;
                         header_t header = new header_t();
-                        bytesRead = act._stream.Read(ref header);
+                        bytesRead = bundle._stream.Read(ref header);
 
                         if (bytesRead == Marshal.SizeOf(typeof(header_t)) && header.version == 1 &&
                             IPAddress.NetworkToHostOrder(header.nLength) >= Marshal.SizeOf(typeof(header_t)))
@@ -292,7 +292,7 @@ namespace Intel.STC.Net
                             {
                                 try
                                 {
-                                    bytesRead = act._stream.Read(b, Math.Min(remaining, b.Length));
+                                    bytesRead = bundle._stream.Read(b, Math.Min(remaining, b.Length));
                                 }
                                 catch
                                 {
@@ -314,7 +314,7 @@ namespace Intel.STC.Net
                             {
                                 byte[] ret = received.ToArray();
                                 if (MessageReceived != null)
-                                    MessageReceived(this, new MessageReceivedEventArgs(ret, act._qs));
+                                    MessageReceived(this, new MessageReceivedEventArgs(ret, bundle._qs));
                             }
                         }
                         else
@@ -337,8 +337,8 @@ namespace Intel.STC.Net
             } while (!fbail && !_bShutDown);
             
             if (SessionDisconnect != null)
-                SessionDisconnect(this, new DisconnectEventArgs(act._qs.Guid));
-            Disconnect(act._qs.Guid);
+                SessionDisconnect(this, new DisconnectEventArgs(bundle._qs.Guid));
+            Disconnect(bundle._qs.Guid);
         }
 
         private void StartThreads(streamBundle sb)
@@ -387,9 +387,8 @@ namespace Intel.STC.Net
 
                     try
                     {
-                        sb._stream.Write(headerBuffer, Marshal.SizeOf(header));
-                        var len = send_buffer.GetLength(0);
-                        sb._stream.Write(send_buffer, len);
+                        sb._stream.Write(headerBuffer, header_size);
+                        sb._stream.Write(send_buffer, send_buffer.Length);
                     }
                     catch
                     {
