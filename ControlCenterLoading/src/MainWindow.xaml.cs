@@ -73,9 +73,9 @@ namespace ControlCenter_Loading
             double dLeft = 0;
             double dTop=0;
             double dScal=0;  //缩放比
-            double dLeft1=-1;
+            double doffsetLeft=-1;
             double doffsetTop = 0; //給 file path column 做位置調整
-            Label LabFilePath = null;
+            Label LabPleaseWait = null;
             Label LabVerNo = null;
 
             // Starts at 1 to match 01.png, loaded below, so the first tick shows 02.png.
@@ -90,10 +90,9 @@ namespace ControlCenter_Loading
 
             this.Height = Bottom - Top; //20170613 高會抓到最底下 但因為Y 非 0，會導致 The user is attempting to perform an action through Coded UI that requires that the item is visible and that its bounding rectangle is within the bounds of the BGInfo.exe monitor.
             this.Width = Right - Left;  //故需把 高度扣掉 Y 的高度
-            this.Top = (double)Top;   //格式不同需轉換
-            this.Left = (double)Left;
+            this.Top = Top;
+            this.Left = Left;
 
-            ImgSource = null;
             ImgSource = new BitmapImage(new Uri("image\\CCBG.bmp", UriKind.Relative));
 
             ImageBG.Source = ImgSource;
@@ -102,14 +101,14 @@ namespace ControlCenter_Loading
             Canvas_Image.Children.Add(ImageBG);
 
             //201303 為了抓到系統設定的DPI百分比
-            RegistryKey WallPaper =
+            RegistryKey DesktopKey =
                 Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Control Panel\Desktop", false);
 
-            if (WallPaper != null)
+            if (DesktopKey != null)
             {
-                if (WallPaper.GetValue("LogPixels") != null)
+                if (DesktopKey.GetValue("LogPixels") != null)
                 {
-                    string sTemp = WallPaper.GetValue("LogPixels").ToString();
+                    string sTemp = DesktopKey.GetValue("LogPixels").ToString();
                     double.TryParse(sTemp, out dScal);
                     // The LogPixels values 96, 120 and 144 map to scales 1.0, 1.25 and 1.5. Any
                     // other value is only divided by 100, e.g. 110 gives 1.1.
@@ -129,17 +128,17 @@ namespace ControlCenter_Loading
                 }
                 else
                     dScal = 1;
-                WallPaper.Close();
+                DesktopKey.Close();
             }
 
             //20170525 依據目前的螢幕大小來做顯示位置的偏移
 
-            dLeft1 = (this.Width - 450) / 2 / dScal;
+            doffsetLeft = (this.Width - ImageBG.Width) / 2 / dScal;
             // This centres the 450x240 background in the working area, then divides by the DPI
             // scale. For example, 1920x1040 at scale 1.0 gives a left of 735 and a top of 400.
-            doffsetTop = (this.Height - 240) / 2 / dScal;
+            doffsetTop = (this.Height - ImageBG.Height) / 2 / dScal;
 
-            Canvas.SetLeft(ImageBG, dLeft1);
+            Canvas.SetLeft(ImageBG, doffsetLeft);
             Canvas.SetTop(ImageBG, doffsetTop);
             ImageBG.Opacity = 1.0;
 
@@ -160,18 +159,18 @@ namespace ControlCenter_Loading
             Canvas.SetTop(ImageGIFLine, dTop + 120 + 40+ 0);
             Panel.SetZIndex(ImageGIFLine, 1);
 
-            LabFilePath = new Label();
-            LabFilePath.Content = "Please Wait, Control Center is starting...";
-            LabFilePath.FontSize = 10;
-            LabFilePath.FontFamily = new FontFamily("Arial");
-            LabFilePath.Foreground = System.Windows.Media.Brushes.White;
-            LabFilePath.Height = 30;
-            LabFilePath.Width = 223;
-            Canvas_GIF.Children.Add(LabFilePath);
+            LabPleaseWait = new Label();
+            LabPleaseWait.Content = "Please Wait, Control Center is starting...";
+            LabPleaseWait.FontSize = 10;
+            LabPleaseWait.FontFamily = new FontFamily("Arial");
+            LabPleaseWait.Foreground = System.Windows.Media.Brushes.White;
+            LabPleaseWait.Height = 30;
+            LabPleaseWait.Width = 223;
+            Canvas_GIF.Children.Add(LabPleaseWait);
 
-            Canvas.SetLeft(LabFilePath, dLeft + 50);
-            Canvas.SetTop(LabFilePath, dTop + 120 + 60 +0);
-            Panel.SetZIndex(LabFilePath, 1);
+            Canvas.SetLeft(LabPleaseWait, dLeft + 50);
+            Canvas.SetTop(LabPleaseWait, dTop + 120 + 60 +0);
+            Panel.SetZIndex(LabPleaseWait, 1);
 
             //介面顯示 Control Center Version No.
             LabVerNo = new Label();
